@@ -1,0 +1,429 @@
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using System;
+using System.Windows.Input;
+using System.Collections.ObjectModel;
+using System.Net.Http;
+using System.Collections.Generic;
+using My4DApp.Models;
+using My4DApp.ViewModels;
+using FormsToolkit;
+using My4DApp.Views.Main;
+
+namespace My4DApp.Views.ResultPanel
+{
+    /// <summary>
+    /// Payload for the "UpdateResult" and "UpdateResultLive" messages: the draw date to load and
+    /// the result type it belongs to.
+    /// </summary>
+    public class RefreshInfo
+    {
+        public string date { get; set; }
+        public string Type { get; set; }
+    }
+
+    public class ResultViewModel : ViewModelBase
+    {
+        public ResultViewModel(
+            INavigation n,
+            string mResultDate,
+            string mBackgroundColor,
+            string mResultTitle,
+            string mTitleColor)
+        : base(n)
+        {
+            ResultDate = mResultDate;
+            BackgroundColor = mBackgroundColor;
+            ResultTitle = mResultTitle;
+            TitleColor = mTitleColor;
+        }
+
+        public string BackgroundColor { get; set; }
+        public string ResultDate { get; set; }
+        public string ResultTitle { get; set; }
+        public string TitleColor { get; set; }
+
+        private bool _isLive;
+        public bool IsLive
+        {
+            get
+            {
+                return _isLive;
+            }
+            set { SetProperty(ref _isLive, value); }
+        }
+
+        private ObservableCollection<ResultDate> _AllDates = new ObservableCollection<ResultDate>();
+        public ObservableCollection<ResultDate> AllDates
+        {
+            get
+            {
+                return _AllDates;
+            }
+            set { SetProperty(ref _AllDates, value); }
+        }
+
+        private ObservableCollection<Models.Results> _thisResult;
+        public ObservableCollection<Models.Results> ThisResult
+        {
+            get
+            {
+                return _thisResult;
+            }
+            set
+            {
+                SetProperty(ref _thisResult, value);
+                // Each new result set is turned into one display record, so the panel reads a
+                // single object instead of walking the collection.
+                var d = CreateData(_thisResult);
+                // An empty result set yields null, and the previous CurrentData stays on screen.
+                if (d != null)
+                {
+                    // Setting null first makes SetProperty see a change and raise a notification
+                    // even when the new record compares equal to the old one.
+                    CurrentData = null;
+                    CurrentData = d;
+                }
+            }
+        }
+
+        private ThisResultData _CurrentData;
+        public ThisResultData CurrentData
+        {
+            get
+            {
+                return _CurrentData;
+            }
+            set { SetProperty(ref _CurrentData, value); }
+        }
+
+        /// <summary>
+        /// Builds the display record from flat rows. Each row's value_type is its own type plus a
+        /// slot key, e.g. type "M" with "M_t[0]" fills t1. Rows with no matching key are ignored,
+        /// and a later duplicate key overwrites an earlier one. Throws if the collection is null.
+        /// </summary>
+        public ThisResultData CreateData(ObservableCollection<Models.Results> tResult)
+        {
+            if (tResult.Count == 0)
+            {
+                return null;
+            }
+            var l = new ThisResultData();
+            l.Background = BackgroundColor;
+            l.Title = ResultTitle;
+            l.TitleColor = TitleColor;
+            // Logo, draw number and type all come from the first row, so every row is expected to
+            // belong to the same draw and type.
+            l.Logo = tResult[0].type + ".png";
+            // DateTime.Parse uses the current culture and throws on a date it cannot read, so
+            // ResultDate must be set before ThisResult is assigned.
+            DateTime mResultDate = DateTime.Parse(ResultDate);
+            l.ResultDateRaw = ResultDate;
+            l.ResultDate = mResultDate.ToString("dd/MM/yyyy");
+            l.ResultDay = mResultDate.ToString("dddd");
+            l.ResultNo = tResult[0].run_no;
+            // hh is the 12-hour clock with no AM/PM marker, so 14:05 shows as 02:05.
+            l.LastUpdated = DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss");
+            foreach (var m in tResult)
+            {
+                // The t, s and c prefixes map to first/second/third, the specials s1–s13 and the
+                // consolations c1–c10. Index n in the key fills field n+1.
+                if (m.value_type == m.type + "_t[0]")
+                {
+                    l.t1 = m.value;
+                }
+                if (m.value_type == m.type + "_t[1]")
+                {
+                    l.t2 = m.value;
+                }
+                if (m.value_type == m.type + "_t[2]")
+                {
+                    l.t3 = m.value;
+                }
+                if (m.value_type == m.type + "_s[0]")
+                {
+                    l.s1 = m.value;
+                }
+                if (m.value_type == m.type + "_s[1]")
+                {
+                    l.s2 = m.value;
+                }
+                if (m.value_type == m.type + "_s[2]")
+                {
+                    l.s3 = m.value;
+                }
+                if (m.value_type == m.type + "_s[3]")
+                {
+                    l.s4 = m.value;
+                }
+                if (m.value_type == m.type + "_s[4]")
+                {
+                    l.s5 = m.value;
+                }
+                if (m.value_type == m.type + "_s[5]")
+                {
+                    l.s6 = m.value;
+                }
+                if (m.value_type == m.type + "_s[6]")
+                {
+                    l.s7 = m.value;
+                }
+                if (m.value_type == m.type + "_s[7]")
+                {
+                    l.s8 = m.value;
+                }
+                if (m.value_type == m.type + "_s[8]")
+                {
+                    l.s9 = m.value;
+                }
+                if (m.value_type == m.type + "_s[9]")
+                {
+                    l.s10 = m.value;
+                }
+                if (m.value_type == m.type + "_s[10]")
+                {
+                    l.s11 = m.value;
+                }
+                if (m.value_type == m.type + "_s[11]")
+                {
+                    l.s12 = m.value;
+                }
+                if (m.value_type == m.type + "_s[12]")
+                {
+                    l.s13 = m.value;
+                }
+                if (m.value_type == m.type + "_c[0]")
+                {
+                    l.c1 = m.value;
+                }
+                if (m.value_type == m.type + "_c[1]")
+                {
+                    l.c2 = m.value;
+                }
+                if (m.value_type == m.type + "_c[2]")
+                {
+                    l.c3 = m.value;
+                }
+                if (m.value_type == m.type + "_c[3]")
+                {
+                    l.c4 = m.value;
+                }
+                if (m.value_type == m.type + "_c[4]")
+                {
+                    l.c5 = m.value;
+                }
+                if (m.value_type == m.type + "_c[5]")
+                {
+                    l.c6 = m.value;
+                }
+                if (m.value_type == m.type + "_c[6]")
+                {
+                    l.c7 = m.value;
+                }
+                if (m.value_type == m.type + "_c[7]")
+                {
+                    l.c8 = m.value;
+                }
+                if (m.value_type == m.type + "_c[8]")
+                {
+                    l.c9 = m.value;
+                }
+                if (m.value_type == m.type + "_c[9]")
+                {
+                    l.c10 = m.value;
+                }
+            }
+            return l;
+        }
+
+        public string ResultType { get; set; }
+
+        #region Commands
+
+        private System.Windows.Input.ICommand cmdItemTap;
+        public ICommand CommandItemTap
+        {
+            get
+            {
+                return cmdItemTap ?? (cmdItemTap = new Command(async p => await ExecuteItemTap(p as string)));
+            }
+        }
+
+        public async Task<bool> ExecuteItemTap(string id)
+        {
+            if (id != null)
+            {
+                switch (id)
+                {
+                    case "Refresh":
+                        {
+                            // Asks for the live result of the shown date and type. ResultType must
+                            // be set before any tap, or ToString throws.
+                            MessagingService.Current.SendMessage<RefreshInfo>("UpdateResultLive", new RefreshInfo { date = ResultDate, Type = ResultType.ToString() });
+                            return true;
+                        }
+  
+                    
+                    case "Next":
+                        {
+                            List<string> strAllDate = new List<string>();
+                            foreach (var results in AllDates)
+                            {
+                                // Only dates whose upper-cased type equals ResultType are kept, so
+                                // ResultType is expected in upper case.
+                                if (results.type.ToUpper() == ResultType.ToString())
+                                {
+                                    strAllDate.Add(results.date);
+                                }
+                            }
+                            // AllDates is walked in stored order and "Next" takes the entry just
+                            // before the current one, which fits a list held newest first.
+                            for (int i = 0; i < strAllDate.Count; i++)
+                            {
+                                DateTime dDate = DateTime.Parse(strAllDate[i]);
+
+                                // The date is rebuilt without zero padding, e.g. 2019-03-05
+                                // becomes "2019-3-5". ResultDate has to be in this same form, or
+                                // nothing matches and the date does not change.
+                                var strTempDate = dDate.Year.ToString() + "-" + dDate.Month.ToString() + "-" + dDate.Day.ToString() ;
+                                if (ResultDate == strTempDate)
+                                {
+                                    try
+                                    {
+                                        // At index 0 this throws and is caught, so on the newest
+                                        // date "Next" does nothing.
+                                        DateTime dTemp = DateTime.Parse(strAllDate[i - 1]);
+
+                                        strTempDate = dTemp.Year.ToString() + "-" + dTemp.Month.ToString() + "-" + dTemp.Day.ToString();
+                                        ResultDate = strTempDate;
+                                        MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString()  });
+                                        return true;
+                                    }
+                                    catch (Exception)
+                                    { 
+                                        continue;
+                                    }
+                                }
+                            
+                            }
+                            return true;
+                        }
+
+                    case "Previous":
+                        {
+                            List<string> strAllDate = new List<string>();
+                            foreach (var results in AllDates)
+                            {
+                                if (results.type.ToUpper() == ResultType.ToString())
+                                {
+                                    strAllDate.Add(results.date);
+                                }
+                            }
+                            // Walks the list from the end and takes the entry just after the
+                            // current one, the older draw for a newest-first list.
+                            for (int i = strAllDate.Count - 1; i >= 0; i--)
+                            {
+                                DateTime dDate = DateTime.Parse(strAllDate[i]);
+
+                                var strTempDate = dDate.Year.ToString() + "-" + dDate.Month.ToString() + "-" + dDate.Day.ToString() ;
+                                if (ResultDate == strTempDate)
+                                {
+                                    try
+                                    {
+                                        // At the last index this throws and is caught, so on the
+                                        // oldest date "Previous" does nothing.
+                                        DateTime dTemp = DateTime.Parse(strAllDate[i + 1]);
+
+                                        strTempDate = dTemp.Year.ToString() + "-" + dTemp.Month.ToString() + "-" + dTemp.Day.ToString() ;
+                                        ResultDate = strTempDate;
+                                        MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString() });
+                                        return true;
+                                    }
+                                    catch (Exception)
+                                    {
+                                        continue;
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                   
+
+                    case "OKDate":
+                        break;
+                    case "Date":
+                        {
+                            List<string> strTemp = new List<string>();
+                            int intCount = 0;
+                            foreach (var results in AllDates)
+                            {
+                                if (results.type.ToUpper() == ResultType.ToString())
+                                {
+                                    DateTime aDate = DateTime.Parse(results.date);
+                                    strTemp.Add(aDate.ToString("dddd, dd MMMM yyyy"));
+                                    intCount++;
+                                }
+                                // The check runs after the add, so at most eleven dates are
+                                // offered.
+                                if (intCount > 10)
+                                {
+                                    break;
+                                }
+                            }
+                            string[] ArrayTemp = new string[strTemp.Count];
+                            int iCount = 0;
+                            foreach (var tempDt in strTemp)
+                            {
+                                // Copies the labels into an array, which is the form the choice
+                                // message takes for Items.
+                                ArrayTemp[iCount] = tempDt.ToString();
+                                iCount++;
+                            }
+
+                            MessagingService.Current.SendMessage<MessagingServiceChoice>("Choice", new MessagingServiceChoice()
+                            {
+                                Title = "Dates",
+                                Items = ArrayTemp,
+                                OnCompleted = (resultState) =>
+                                {
+                                    // A null or empty choice means the picker was dismissed, so
+                                    // the date is kept.
+                                    if ((resultState == "") || (resultState == null))
+                                    {
+                                        // do nothing                                            
+                                    }
+                                    else
+                                    {
+                                        foreach (var results in AllDates)
+                                        {
+                                            if (results.type.ToUpper() == ResultType.ToString())
+                                            {
+                                                DateTime aDate = DateTime.Parse(results.date);
+                                                // The picked label is matched by formatting each
+                                                // date again the same way. If two dates produce the
+                                                // same label, the first match wins.
+                                                if (resultState == aDate.ToString("dddd, dd MMMM yyyy"))
+                                                {
+                                                    // Here ResultDate takes the raw stored string, not
+                                                    // the unpadded form that "Next" and "Previous"
+                                                    // compare against.
+                                                    ResultDate = results.date;
+                                                    MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString() });
+                                                    return;
+                                                }
+                                                intCount++;
+                                            }
+
+                                        }
+                                    }
+                                }
+                            });
+                            break;
+                        }
+                }
+            }
+            return true;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Net.Http;
+
+using Android.Net;
+using Javax.Net.Ssl;
+
+using Xamarin.Android.Net;
+
+namespace My4DApp.Droid.Dependency
+{
+    public class PreparedHttpClient : My4DApp.Interface.IHttp
+    {
+        public HttpClientHandler GetInsecureHandler()
+        {
+            //https://stackoverflow.com/questions/37764648/system-net-http-httpclient-and-android-ssl-factory
+
+            return new IgnoreSSLClientHandler();
+        }
+    }
+
+    class IgnoreSSLClientHandler : Xamarin.Android.Net.AndroidClientHandler
+    {
+        protected override SSLSocketFactory ConfigureCustomSSLSocketFactory(HttpsURLConnection connection)
+        {
+            return SSLCertificateSocketFactory.GetInsecure(1000, null);
+        }
+
+        protected override IHostnameVerifier GetSSLHostnameVerifier(HttpsURLConnection connection)
+        {
+            return new IgnoreSSLHostnameVerifier();
+        }
+    }
+
+    class IgnoreSSLHostnameVerifier : Java.Lang.Object, IHostnameVerifier {
+        public bool Verify(string hostname, ISSLSession session)
+        {
+                return true;
+        }
+    }
+}
