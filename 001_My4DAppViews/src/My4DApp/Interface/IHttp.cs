@@ -1,0 +1,9 @@
+using System.Net.Http;
+
+namespace My4DApp.Interface
+{
+    public interface IHttp
+    {
+        HttpClientHandler GetInsecureHandler();
+    }
+}
