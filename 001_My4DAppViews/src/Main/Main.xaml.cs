@@ -44,6 +44,7 @@ namespace My4DApp.Views.Main
         protected async override void OnAppearing()
         {
             base.OnAppearing();
+            await vm.ExecuteLoadAllPageAsync();
         }
 
         /// <summary>

@@ -879,10 +879,9 @@ namespace My4DApp.Views.Main
 					case "OKDate":
 
 						DateTime dtTime = DateTime.Parse(SelectedDate);
-						// Month and day are not zero-padded, so 5 March 2024 gives "2024-3-5";
-						// that string becomes the cache key and must match the form the server
-						// returns.
-						string NewResultDate = dtTime.Year.ToString() + "-" + dtTime.Month.ToString() + "-" + dtTime.Day.ToString();
+						// Built in the form the server returns, so 5 March 2024 gives
+						// "2024-03-05 00:00:00"; that string becomes the cache key.
+						string NewResultDate = dtTime.ToString("yyyy-MM-dd") + " 00:00:00";
 						this.ResultDate = NewResultDate;
 						await ExecuteLoadPastResultAsync(this.ResultDate);
 

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using FormsToolkit;
+using My4DApp.Effect;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace My4DApp.Views.Main
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class TabbedMain : TabbedPage
+    public partial class TabbedMain : TabPageIcon
     {
         MainViewModel vm;
         List<Page> lstAllPages;

@@ -282,10 +282,10 @@ namespace My4DApp.Views.ResultPanel
                             {
                                 DateTime dDate = DateTime.Parse(strAllDate[i]);
 
-                                // The date is rebuilt without zero padding, e.g. 2019-03-05
-                                // becomes "2019-3-5". ResultDate has to be in this same form, or
-                                // nothing matches and the date does not change.
-                                var strTempDate = dDate.Year.ToString() + "-" + dDate.Month.ToString() + "-" + dDate.Day.ToString() ;
+                                // The date is rebuilt in the server's form, e.g. 2019-03-05
+                                // becomes "2019-03-05 00:00:00", the form of ResultDate and of
+                                // the cache keys.
+                                var strTempDate = dDate.ToString("yyyy-MM-dd") + " 00:00:00";
                                 if (ResultDate == strTempDate)
                                 {
                                     try
@@ -294,7 +294,7 @@ namespace My4DApp.Views.ResultPanel
                                         // date "Next" does nothing.
                                         DateTime dTemp = DateTime.Parse(strAllDate[i - 1]);
 
-                                        strTempDate = dTemp.Year.ToString() + "-" + dTemp.Month.ToString() + "-" + dTemp.Day.ToString();
+                                        strTempDate = dTemp.ToString("yyyy-MM-dd") + " 00:00:00";
                                         ResultDate = strTempDate;
                                         MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString()  });
                                         return true;
@@ -325,7 +325,7 @@ namespace My4DApp.Views.ResultPanel
                             {
                                 DateTime dDate = DateTime.Parse(strAllDate[i]);
 
-                                var strTempDate = dDate.Year.ToString() + "-" + dDate.Month.ToString() + "-" + dDate.Day.ToString() ;
+                                var strTempDate = dDate.ToString("yyyy-MM-dd") + " 00:00:00";
                                 if (ResultDate == strTempDate)
                                 {
                                     try
@@ -334,7 +334,7 @@ namespace My4DApp.Views.ResultPanel
                                         // oldest date "Previous" does nothing.
                                         DateTime dTemp = DateTime.Parse(strAllDate[i + 1]);
 
-                                        strTempDate = dTemp.Year.ToString() + "-" + dTemp.Month.ToString() + "-" + dTemp.Day.ToString() ;
+                                        strTempDate = dTemp.ToString("yyyy-MM-dd") + " 00:00:00";
                                         ResultDate = strTempDate;
                                         MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString() });
                                         return true;
@@ -404,9 +404,8 @@ namespace My4DApp.Views.ResultPanel
                                                 // same label, the first match wins.
                                                 if (resultState == aDate.ToString("dddd, dd MMMM yyyy"))
                                                 {
-                                                    // Here ResultDate takes the raw stored string, not
-                                                    // the unpadded form that "Next" and "Previous"
-                                                    // compare against.
+                                                    // Here ResultDate takes the raw stored string, the
+                                                    // form that "Next" and "Previous" compare against.
                                                     ResultDate = results.date;
                                                     MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString() });
                                                     return;

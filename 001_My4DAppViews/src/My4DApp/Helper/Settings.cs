@@ -28,6 +28,9 @@ namespace My4DApp.Helper
         private const string ResIDKey = "ResID_key";
         private readonly string ResIDDefault = "";
 
+        private const string ServerURLKey = "ServerURL_key";
+        private readonly string ServerURLDefault = "https://lottery-results.example/api/public/";
+
         #endregion
 
         /// <summary>
@@ -79,13 +82,15 @@ namespace My4DApp.Helper
         }
 
 
-        #region Read-only Settings
-
         public string ServerURL
         {
-            // Fixed in code and never stored, so it cannot be changed at run time.
-            get { return "https://lottery-results.example/api/public/"; }
+            // Stored like the other settings, so a host can point the app at another server.
+            get => AppSettings.GetValueOrDefault(ServerURLKey, ServerURLDefault);
+            set
+            {
+                if (AppSettings.AddOrUpdateValue(ServerURLKey, value))
+                    OnPropertyChanged();
+            }
         }
-        #endregion
     }
 }
