@@ -300,6 +300,7 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             Layout(0, 0, 1080, 1920);
         }
 
+        [Obsolete]
         protected virtual void SetTabIcon(TabLayout.Tab tab, FileImageSource icon)
         {
             if (icon != null)
