@@ -11,8 +11,8 @@ using Android.Support.Design.Widget;
 using Android.Views;
 using Android.Widget;
 using My4DApp.Droid;
-using My4DApp.Droid.Dependency;
 using My4DApp.Droid.Renderer;
+using My4DApp.Interface;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -50,7 +50,8 @@ namespace My4DApp.Tests
             var url = $"https://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
 
             await Assert.ThrowsAsync<HttpRequestException>(() => new HttpClient(new HttpClientHandler()).GetStringAsync(url));
-            Assert.Equal("ok", await new HttpClient(new PreparedHttpClient().GetInsecureHandler()).GetStringAsync(url));
+            Forms.Init(new MainActivity(), null);
+            Assert.Equal("ok", await new HttpClient(DependencyService.Get<IHttp>().GetInsecureHandler()).GetStringAsync(url));
             listener.Stop();
         }
 

@@ -59,6 +59,18 @@ namespace My4DApp.Tests
         }
 
         [Fact]
+        public async Task TmrGetResultReloadsTheShownDateEveryTenSeconds()
+        {
+            using var run = await Start(Data(new[] { Draw("M", Today, 4100), Draw("PMP", Today, 5100) }));
+            var tab = await OnMain(() => run.Tab("Magnum"));
+
+            await OnMain(() => run.Vm.tmrGetResult());
+            run.Write(Data(new[] { Draw("M", Today, 4900), Draw("PMP", Today, 5100) }));
+
+            await Until(() => Screen(tab).Contains("4900\n"), "the reloaded numbers");
+        }
+
+        [Fact]
         public async Task TheDateDialogLoadsThePickedDayIntoTheLastRefreshedTab()
         {
             using var run = await Start(Data(new[] { Draw("M", Today, 4100), Draw("PMP", Today, 5100), Draw("PMP", Today.AddDays(-3), 5400) }));

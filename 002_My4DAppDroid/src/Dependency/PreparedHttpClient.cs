@@ -6,6 +6,7 @@ using Javax.Net.Ssl;
 
 using Xamarin.Android.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(My4DApp.Droid.Dependency.PreparedHttpClient))]
 namespace My4DApp.Droid.Dependency
 {
     public class PreparedHttpClient : My4DApp.Interface.IHttp
