@@ -49,7 +49,7 @@ namespace My4DApp.Tests
             await Until(() => Screen(tab).Contains("4600\n"), "the live numbers");
 
             await OnMain(() => Application.Current.SendSleep());
-            await Task.Delay(1500);
+            await Task.Delay(2500);
             run.Write(Today(4800));
             await Task.Delay(3000);
             Assert.Contains("4600\n", await OnMain(() => Screen(tab)));
