@@ -161,18 +161,18 @@ namespace Android.Content.Res
             element.Attributes().FirstOrDefault(a => a.Name.LocalName == name)?.Value;
 
         // The app's resource ids are the constants of its Resource class, one nested class a type.
-        static Type ResourceClass() =>
+        static readonly Lazy<Type> resourceClass = new Lazy<Type>(() =>
             AppDomain.CurrentDomain.GetAssemblies()
                 .Select(a => a.GetCustomAttribute<Android.Runtime.ResourceDesignerAttribute>() is { IsApplication: true } r ? a.GetType(r.FullName) : null)
-                .First(t => t != null);
+                .First(t => t != null));
 
-        static int IdOf(string kind, string name) =>
-            (int)ResourceClass().GetNestedTypes().First(t => t.Name.ToLowerInvariant() == kind).GetField(name).GetValue(null);
+        static Type Ids(string kind) => resourceClass.Value.GetNestedTypes().First(t => t.Name.ToLowerInvariant() == kind);
+
+        static int IdOf(string kind, string name) => (int)Ids(kind).GetField(name).GetValue(null);
 
         static XDocument Load(int id, string kind)
         {
-            var field = ResourceClass().GetNestedTypes().First(t => t.Name.ToLowerInvariant() == kind)
-                .GetFields().First(f => (int)f.GetValue(null) == id);
+            var field = Ids(kind).GetFields().First(f => (int)f.GetValue(null) == id);
             var folder = Path.Combine(AppContext.BaseDirectory, "Resources", kind);
             return XDocument.Load(Directory.GetFiles(folder, field.Name + ".*").First());
         }

@@ -41,16 +41,16 @@ namespace My4DApp.Tests
         public async Task LivePollingReloadsTodayInTheForegroundOnly()
         {
             var live = new JObject { ["start"] = DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss"), ["end"] = DateTime.Now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss") };
-            JObject Today(int seed) => Data(new[] { Draw("M", AppRun.Today, seed), Draw("PMP", AppRun.Today, seed + 50) }, live);
-            using var run = await Start(Today(4100), vm => vm.TimeSpanSeconds = 1);
+            JObject LiveDay(int seed) => Data(new[] { Draw("M", Today, seed), Draw("PMP", Today, seed + 50) }, live);
+            using var run = await Start(LiveDay(4100), vm => vm.TimeSpanSeconds = 1);
             var tab = await OnMain(() => run.Tab("Magnum"));
 
-            run.Write(Today(4600));
+            run.Write(LiveDay(4600));
             await Until(() => Screen(tab).Contains("4600\n"), "the live numbers");
 
             await OnMain(() => Application.Current.SendSleep());
             await Task.Delay(2500);
-            run.Write(Today(4800));
+            run.Write(LiveDay(4800));
             await Task.Delay(3000);
             Assert.Contains("4600\n", await OnMain(() => Screen(tab)));
 
