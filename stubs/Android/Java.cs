@@ -1,10 +1,11 @@
 // Stand-in for the Android SDK's Java and TLS types that PreparedHttpClient calls. AndroidClientHandler
 // checks a server's certificate the way Android's does: its socket factory decides an untrusted chain
-// and its hostname verifier decides a name that does not match the certificate.
+// and its hostname verifier decides a name that does not match the certificate. The default factory
+// trusts no unverified chain, and the default verifier accepts only a name the certificate was issued for.
 using System;
 using System.Net.Http;
 using System.Net.Security;
-using Android.Net;
+using System.Security.Cryptography.X509Certificates;
 using Javax.Net.Ssl;
 
 namespace Java.Lang
@@ -33,29 +34,27 @@ namespace Javax.Net.Ssl
 
     public class HttpsURLConnection : Java.Lang.Object, ISSLSession
     {
-        public HttpsURLConnection(Uri url) => URL = url;
+        public HttpsURLConnection(Uri url, X509Certificate2 peerCertificate)
+        {
+            URL = url;
+            PeerCertificate = peerCertificate;
+        }
+
+        public static SSLSocketFactory DefaultSSLSocketFactory { get; } = new SSLSocketFactory();
+
+        public static IHostnameVerifier DefaultHostnameVerifier { get; } = new CertificateNameVerifier();
 
         public Uri URL { get; }
 
         public string PeerHost => URL.Host;
-    }
-}
 
-namespace Android.Net
-{
-    public class SSLSessionCache : Java.Lang.Object
-    {
-    }
+        internal X509Certificate2 PeerCertificate { get; }
 
-    public class SSLCertificateSocketFactory : SSLSocketFactory
-    {
-        bool insecure;
-
-        // A factory that skips all certificate checks; the timeout and cache do not change that here.
-        public static SSLSocketFactory GetInsecure(int handshakeTimeoutMillis, SSLSessionCache cache) =>
-            new SSLCertificateSocketFactory { insecure = true };
-
-        internal override bool TrustsUnverifiedChain => insecure;
+        class CertificateNameVerifier : Java.Lang.Object, IHostnameVerifier
+        {
+            public bool Verify(string hostname, ISSLSession session) =>
+                (session as HttpsURLConnection)?.PeerCertificate?.MatchesHostname(hostname) == true;
+        }
     }
 }
 
@@ -67,7 +66,7 @@ namespace Xamarin.Android.Net
         {
             ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) =>
             {
-                var connection = new HttpsURLConnection(request.RequestUri);
+                var connection = new HttpsURLConnection(request.RequestUri, certificate);
                 var chainErrors = errors & ~SslPolicyErrors.RemoteCertificateNameMismatch;
                 if (chainErrors != SslPolicyErrors.None && ConfigureCustomSSLSocketFactory(connection)?.TrustsUnverifiedChain != true)
                     return false;

@@ -23,7 +23,7 @@ namespace My4DApp.Tests
     public class DroidTests
     {
         [Fact]
-        public async Task TheInsecureHandlerAcceptsAnUntrustedCertificateForAnotherName()
+        public async Task GetInsecureHandlerRefusesAnUntrustedCertificateAndAnotherName()
         {
             using var key = RSA.Create(2048);
             using var made = new CertificateRequest("CN=results.example", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
@@ -49,10 +49,14 @@ namespace My4DApp.Tests
             });
             var url = $"https://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
 
-            await Assert.ThrowsAsync<HttpRequestException>(() => new HttpClient(new HttpClientHandler()).GetStringAsync(url));
             Forms.Init(new MainActivity(), null);
-            Assert.Equal("ok", await new HttpClient(DependencyService.Get<IHttp>().GetInsecureHandler()).GetStringAsync(url));
+            var handler = DependencyService.Get<IHttp>().GetInsecureHandler();
+            await Assert.ThrowsAsync<HttpRequestException>(() => new HttpClient(handler).GetStringAsync(url));
             listener.Stop();
+
+            // A trusted chain: only the name decides.
+            var check = handler.ServerCertificateCustomValidationCallback;
+            Assert.False(check(new HttpRequestMessage(HttpMethod.Get, url), certificate, null, SslPolicyErrors.RemoteCertificateNameMismatch));
         }
 
         [Fact]

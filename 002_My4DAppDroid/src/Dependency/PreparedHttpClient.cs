@@ -1,7 +1,6 @@
 using System;
 using System.Net.Http;
 
-using Android.Net;
 using Javax.Net.Ssl;
 
 using Xamarin.Android.Net;
@@ -23,7 +22,7 @@ namespace My4DApp.Droid.Dependency
     {
         protected override SSLSocketFactory ConfigureCustomSSLSocketFactory(HttpsURLConnection connection)
         {
-            return SSLCertificateSocketFactory.GetInsecure(1000, null);
+            return HttpsURLConnection.DefaultSSLSocketFactory;
         }
 
         protected override IHostnameVerifier GetSSLHostnameVerifier(HttpsURLConnection connection)
@@ -35,7 +34,7 @@ namespace My4DApp.Droid.Dependency
     class IgnoreSSLHostnameVerifier : Java.Lang.Object, IHostnameVerifier {
         public bool Verify(string hostname, ISSLSession session)
         {
-                return true;
+                return HttpsURLConnection.DefaultHostnameVerifier.Verify(hostname, session);
         }
     }
 }
