@@ -42,10 +42,11 @@ public static class ResultsServer
     static JObject Answer(string path, string date, JObject data)
     {
         var draws = data["draws"].OrderByDescending(d => (string)d["date"]).ToList();
-        // Only the date counts in a date argument, whatever time follows it.
-        var day = date?.Trim().Split(' ')[0] ?? "";
-        if (!DateTime.TryParseExact(day, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
-            day = "";
+        // A date argument takes the server's own form, "yyyy-MM-dd HH:mm:ss"; a time with no date asks for
+        // the newest draws, and any other form is refused.
+        var day = date?.Split(' ')[0] ?? "";
+        if (day != "" && !DateTime.TryParseExact(date, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
+            return null;
         switch (path)
         {
             case "all_pages":

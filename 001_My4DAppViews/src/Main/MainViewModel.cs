@@ -592,7 +592,7 @@ namespace My4DApp.Views.Main
 					HttpClient client = new HttpClient(handler);
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "pastresult?date=" + Date + " 00:00:00", string.Empty));
+					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "pastresult?date=" + Date, string.Empty));
 
 					try
 					{
@@ -705,7 +705,7 @@ namespace My4DApp.Views.Main
 					await Task.Delay(200);
 					// A fresh GUID per request makes every URL distinct, so no cached response is
 					// reused while a draw is live.
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "result?date=" + Date + " 00:00:00&guid=" + Guid.NewGuid().ToString() + "", string.Empty));
+					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "result?date=" + Date + "&guid=" + Guid.NewGuid().ToString() + "", string.Empty));
 
 					try
 					{
