@@ -54,7 +54,7 @@ public static class ResultsServer
             case "dates":
                 return new JObject
                 {
-                    ["dates"] = new JArray(draws.Select(d => new JObject { ["type"] = d["type"], ["date"] = d["date"] + " 00:00:00" })),
+                    ["dates"] = new JArray(draws.Select(d => new JObject { ["type"] = d["type"], ["date"] = ServerDate(d) })),
                     ["next_live_dates"] = data["live"]
                 };
             case "result":
@@ -65,6 +65,9 @@ public static class ResultsServer
         return null;
     }
 
+    // A draw's date in the server's form; a game with no draw yet has none.
+    static JToken ServerDate(JToken draw) => draw["date"].Type == JTokenType.Null ? null : draw["date"] + " 00:00:00";
+
     // Each type's newest draw, with its prizes as rows: type_t[n] for the top three, _s[n] specials, _c[n] consolations.
     static JObject Groups(System.Collections.Generic.IEnumerable<JToken> draws) =>
         new JObject
@@ -72,7 +75,7 @@ public static class ResultsServer
             ["result"] = new JArray(draws.GroupBy(d => (string)d["type"]).Select(g => g.First()).Select(d => new JObject
             {
                 ["type"] = d["type"],
-                ["date"] = d["date"] + " 00:00:00",
+                ["date"] = ServerDate(d),
                 ["result"] = new JArray(new[] { "t", "s", "c" }.SelectMany(slot => d[slot].Select((value, n) => new JObject
                 {
                     ["type"] = d["type"],

@@ -75,7 +75,9 @@ namespace My4DApp.Tests
         public async Task RefreshShowsTheChangedNumbers()
         {
             using var run = await Start(Data(Draws));
-            run.Write(Data(new[] { Draw("M", Today, 4700), Draw("PMP", Today, 5700) }));
+            var undrawn = Draw("ST", Today, 0);
+            undrawn["date"] = null;
+            run.Write(Data(new[] { undrawn, Draw("M", Today, 4700), Draw("PMP", Today, 5700) }));
 
             await OnMain(() => Tap(Find<BorderView>(run.Tab("Magnum")).Single(b => (string)Commands.GetTapParameter(b) == "Refresh")));
 

@@ -608,9 +608,12 @@ namespace My4DApp.Views.Main
 								if (!latest_dictResults.ContainsKey(item.type))
 								{
 									latest_dictResults.Add(item.type, new Dictionary<string, ObservableCollection<Results>>());
-									// A new type is cached without the null or empty checks used
-									// for existing types below.
-									latest_dictResults[item.type].Add(item.date,item.result);
+									// A new type is cached without the empty check used for
+									// existing types below.
+									if (item.date != null)
+									{
+										latest_dictResults[item.type].Add(item.date,item.result);
+									}
 								}
 								else
 								{
@@ -720,9 +723,12 @@ namespace My4DApp.Views.Main
 								if (!latest_dictResults.ContainsKey(item.type))
 								{
 									latest_dictResults.Add(item.type, new Dictionary<string, ObservableCollection<Results>>());
-									latest_dictResults[item.type].Add(item.date, item.result);
+									if (item.date != null)
+									{
+										latest_dictResults[item.type].Add(item.date, item.result);
+									}
 								}
-								else
+								else if (item.date != null)
 								{
 									// Unlike the other loaders, this overwrites an existing date
 									// entry, which is what lets a live draw's partial results be

@@ -145,7 +145,10 @@ namespace My4DApp.Views.MainPage
                                 if (!latest_dictResults.ContainsKey(resultGroup.type))
                                 {
                                     latest_dictResults.Add(resultGroup.type, new Dictionary<string, ObservableCollection<Results>>());
-                                    latest_dictResults[resultGroup.type].Add(resultGroup.date, resultGroup.result);
+                                    if (resultGroup.date != null)
+                                    {
+                                        latest_dictResults[resultGroup.type].Add(resultGroup.date, resultGroup.result);
+                                    }
                                 }
                             }
                             return true;
