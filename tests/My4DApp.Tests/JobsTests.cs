@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using My4DApp.Helper;
 using My4DApp.Views.Main;
 using My4DApp.Views.MainPage;
 using My4DApp.Views.ResultPanel;
@@ -119,6 +120,13 @@ namespace My4DApp.Tests
             await Until(() => vm.AllResult?.Count == 2, "the results");
             Assert.Equal(new[] { "M", "PMP" }, vm.latest_dictResults.Keys);
             Assert.Equal(4, new MainPageViewModel().AllResult.Count);
+
+            var undrawn = Draw("ST", Today, 0);
+            undrawn["date"] = null;
+            run.Write(Data(new[] { undrawn, Draw("M", Today, 4100) }));
+            Assert.True(await vm.ExecuteLoadResultAsync(""));
+            Settings.Current.ServerURL = Settings.Current.ServerURL.Replace("/public/", "/none/");
+            Assert.False(await vm.ExecuteLoadResultAsync(""));
         }
     }
 }

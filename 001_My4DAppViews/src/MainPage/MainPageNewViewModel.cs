@@ -170,9 +170,9 @@ namespace My4DApp.Views.MainPage
                 IsBusy = false;
  
             }
-            // This is reached on a non-success status or a caught exception, so true here does not
-            // mean results were loaded.
-            return true;
+            // This is reached on a non-success status or a caught exception, so no results were
+            // loaded.
+            return false;
         }
 
 
