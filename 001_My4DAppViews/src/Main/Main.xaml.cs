@@ -95,9 +95,9 @@ namespace My4DApp.Views.Main
 
         protected override void OnTabIndexPropertyChanged(int oldValue, int newValue)
         {
-            // The view model is also updated from the tab index change, so CurrentPage follows
-            // whichever event fires.
-            vm.CurrentPage = newValue;
+            // The tab index is the keyboard focus order, not a tab, so the view model keeps the
+            // selected tab's position.
+            vm.CurrentPage = Children.IndexOf(CurrentPage);
             base.OnTabIndexPropertyChanged(oldValue, newValue);
         }
     }

@@ -371,7 +371,7 @@ namespace My4DApp.Views.Main
 				try
 				{
 					var handler = new HttpClientHandler();
-					HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(handler);
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 					// Format has no placeholders, so the string.Empty argument leaves the URL
@@ -393,6 +393,7 @@ namespace My4DApp.Views.Main
 
 					catch (Exception ex)
 					{
+						return false;
 					}
 					return true;
 				}
@@ -421,7 +422,7 @@ namespace My4DApp.Views.Main
 				try
 				{
 					var handler = new HttpClientHandler();
-					HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(handler);
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 
@@ -445,6 +446,7 @@ namespace My4DApp.Views.Main
 
 					catch (Exception ex)
 					{
+						return false;
 					}
 					return true;
 				}
@@ -483,7 +485,7 @@ namespace My4DApp.Views.Main
 					IsBusy = true;
 
 					var handler = new HttpClientHandler();
-					HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(handler);
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 
@@ -524,6 +526,7 @@ namespace My4DApp.Views.Main
 
 					catch (Exception ex)
 					{
+						return false;
 					}
 					return true;
 				}
@@ -589,7 +592,7 @@ namespace My4DApp.Views.Main
 					IsBusy = true;
 
 					var handler = new HttpClientHandler();
-					HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(handler);
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "pastresult?date=" + Date, string.Empty));
@@ -666,6 +669,7 @@ namespace My4DApp.Views.Main
 
 					catch (Exception ex)
 					{
+						return false;
 					}
 					return true;
 				}
@@ -703,7 +707,7 @@ namespace My4DApp.Views.Main
 				{
 					IsBusy = true;
 					var handler = new HttpClientHandler();
-					HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(handler);
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 					// A fresh GUID per request makes every URL distinct, so no cached response is
@@ -754,6 +758,7 @@ namespace My4DApp.Views.Main
 					}
 					catch (Exception ex)
 					{
+						return false;
 					}
 					return true;
 

@@ -119,7 +119,7 @@ namespace My4DApp.Views.MainPage
             try
             {
                 IsBusy = true;
-                    var httpClient = new HttpClient();
+                    using var httpClient = new HttpClient();
                     httpClient.MaxResponseContentBufferSize = 256000;
                     await Task.Delay(200);
                     // The date is joined with " 00:00:00" to make the query value. For example

@@ -122,8 +122,8 @@ namespace My4DApp.Views.ResultPanel
             l.ResultDate = mResultDate.ToString("dd/MM/yyyy");
             l.ResultDay = mResultDate.ToString("dddd");
             l.ResultNo = tResult[0].run_no;
-            // hh is the 12-hour clock with no AM/PM marker, so 14:05 shows as 02:05.
-            l.LastUpdated = DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss");
+            // HH is the 24-hour clock, so 14:05 shows as 14:05.
+            l.LastUpdated = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
             foreach (var m in tResult)
             {
                 // The t, s and c prefixes map to first/second/third, the specials s1–s13 and the
