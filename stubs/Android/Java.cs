@@ -29,7 +29,7 @@ namespace Javax.Net.Ssl
 
     public class SSLSocketFactory : Java.Lang.Object
     {
-        internal virtual bool TrustsUnverifiedChain => false;
+        internal bool TrustsUnverifiedChain => false;
     }
 
     public class HttpsURLConnection : Java.Lang.Object, ISSLSession
