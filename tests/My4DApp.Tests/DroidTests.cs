@@ -23,7 +23,7 @@ namespace My4DApp.Tests
     public class DroidTests
     {
         [Fact]
-        public async Task GetInsecureHandlerRefusesAnUntrustedCertificateAndAnotherName()
+        public async Task GetHandlerRefusesAnUntrustedCertificateAndAnotherName()
         {
             using var key = RSA.Create(2048);
             using var made = new CertificateRequest("CN=results.example", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
@@ -50,7 +50,7 @@ namespace My4DApp.Tests
             var url = $"https://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
 
             Forms.Init(new MainActivity(), null);
-            var handler = DependencyService.Get<IHttp>().GetInsecureHandler();
+            var handler = DependencyService.Get<IHttp>().GetHandler();
             await Assert.ThrowsAsync<HttpRequestException>(() => new HttpClient(handler).GetStringAsync(url));
             listener.Stop();
 

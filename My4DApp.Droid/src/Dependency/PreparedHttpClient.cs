@@ -10,15 +10,15 @@ namespace My4DApp.Droid.Dependency
 {
     public class PreparedHttpClient : My4DApp.Interface.IHttp
     {
-        public HttpClientHandler GetInsecureHandler()
+        public HttpClientHandler GetHandler()
         {
             //https://stackoverflow.com/questions/37764648/system-net-http-httpclient-and-android-ssl-factory
 
-            return new IgnoreSSLClientHandler();
+            return new DefaultSSLClientHandler();
         }
     }
 
-    class IgnoreSSLClientHandler : Xamarin.Android.Net.AndroidClientHandler
+    class DefaultSSLClientHandler : Xamarin.Android.Net.AndroidClientHandler
     {
         protected override SSLSocketFactory ConfigureCustomSSLSocketFactory(HttpsURLConnection connection)
         {
@@ -27,11 +27,11 @@ namespace My4DApp.Droid.Dependency
 
         protected override IHostnameVerifier GetSSLHostnameVerifier(HttpsURLConnection connection)
         {
-            return new IgnoreSSLHostnameVerifier();
+            return new DefaultSSLHostnameVerifier();
         }
     }
 
-    class IgnoreSSLHostnameVerifier : Java.Lang.Object, IHostnameVerifier {
+    class DefaultSSLHostnameVerifier : Java.Lang.Object, IHostnameVerifier {
         public bool Verify(string hostname, ISSLSession session)
         {
                 return HttpsURLConnection.DefaultHostnameVerifier.Verify(hostname, session);

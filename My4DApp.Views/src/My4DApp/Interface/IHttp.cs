@@ -4,6 +4,6 @@ namespace My4DApp.Interface
 {
     public interface IHttp
     {
-        HttpClientHandler GetInsecureHandler();
+        HttpClientHandler GetHandler();
     }
 }
