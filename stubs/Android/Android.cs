@@ -36,6 +36,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        M = 23,
         P = 28
     }
 

@@ -49,7 +49,7 @@ namespace My4DApp.Droid.Renderer
             //text colour changes with tabbar icon
             image.SetBackgroundDrawable(tab.Icon);
             ColorStateList csl = null;
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 csl = Resources.GetColorStateList(Resource.Color.myColor, Forms.Context.Theme);
             }
@@ -77,7 +77,7 @@ namespace My4DApp.Droid.Renderer
 
                 setup = true;
                 ColorStateList csl = null;
-                if ((int)Build.VERSION.SdkInt >= 23)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
                 {
                     csl = Resources.GetColorStateList(Resource.Color.myColor, Forms.Context.Theme);
                 }
@@ -89,7 +89,7 @@ namespace My4DApp.Droid.Renderer
                 for (int i = 0; i < layout.TabCount; i++)
                 {
                     
-                    var drawable1 = layout.GetTabAt(i).Icon;
+                    var drawable = layout.GetTabAt(i).Icon;
                     var childView = GetChildAt(i);
 
                     if (childView is TabLayout)
@@ -98,10 +98,10 @@ namespace My4DApp.Droid.Renderer
                     }                   
 
                     //below solution for tabbar that contain icon
-                    if (drawable1 != null)
+                    if (drawable != null)
                     {
-                        drawable1 = DrawableCompat.Wrap(drawable1);
-                        DrawableCompat.SetTintList(drawable1, csl);
+                        drawable = DrawableCompat.Wrap(drawable);
+                        DrawableCompat.SetTintList(drawable, csl);
                     }                   
 
                 }
