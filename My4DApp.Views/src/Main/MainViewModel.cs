@@ -32,8 +32,8 @@ namespace My4DApp.Views.Main
 			{
 				// Unsubscribing before subscribing keeps a single handler per message when the
 				// view model is created more than once.
-				MessagingService.Current.Unsubscribe<My4DApp.Views.ResultPanel.RefreshInfo>("UpdateResult");
-				MessagingService.Current.Subscribe<My4DApp.Views.ResultPanel.RefreshInfo>("UpdateResult", async (s, refreshInfo) =>
+				MessagingService.Current.Unsubscribe<RefreshInfo>("UpdateResult");
+				MessagingService.Current.Subscribe<RefreshInfo>("UpdateResult", async (s, refreshInfo) =>
 				{
 					RefreshResultType = refreshInfo.Type;
 
@@ -41,8 +41,8 @@ namespace My4DApp.Views.Main
 				});
 
 
-				MessagingService.Current.Unsubscribe<My4DApp.Views.ResultPanel.RefreshInfo>("UpdateResultLive");
-				MessagingService.Current.Subscribe<My4DApp.Views.ResultPanel.RefreshInfo>("UpdateResultLive", async (s, refreshInfo) =>
+				MessagingService.Current.Unsubscribe<RefreshInfo>("UpdateResultLive");
+				MessagingService.Current.Subscribe<RefreshInfo>("UpdateResultLive", async (s, refreshInfo) =>
 				{
 					RefreshResultType = refreshInfo.Type;
 
@@ -148,7 +148,7 @@ namespace My4DApp.Views.Main
 				}
 			}
 
-			private My4DApp.Views.Main.ThisResultData _CurrentData;
+			private ThisResultData _CurrentData;
 			public ThisResultData CurrentData
 			{
 				get
@@ -185,8 +185,7 @@ namespace My4DApp.Views.Main
 				_data.Logo = tResult[0].type + ".png";
 
 				// ResultDate must be a parseable date here, or DateTime.Parse throws.
-				DateTime dtTime = DateTime.Parse(ResultDate);
-				_data.ResultDay = dtTime.ToString("dddd");
+				_data.ResultDay = DateTime.Parse(ResultDate).ToString("dddd");
 
 				_data.ResultNo = tResult[0].run_no;
 
@@ -286,39 +285,39 @@ namespace My4DApp.Views.Main
 			/// </summary>
 			public void SetupSelection()
 			{
-				ObservableCollection<GameSelections> dic = new ObservableCollection<GameSelections>();
-				GameSelections val = null;
+				ObservableCollection<GameSelections> pairs = new ObservableCollection<GameSelections>();
+				GameSelections pair = null;
 
 				for (int i = 0; i < AllPages.Count; i++)
 				{
 					if (i == 0)
 					{
-						val = new GameSelections();
-						val.Item1 = new GameInfo { type = AllPages[i].type, name = AllPages[i].name, ImageURL = AllPages[i].logo, IsVisible = true };
+						pair = new GameSelections();
+						pair.Item1 = new GameInfo { type = AllPages[i].type, name = AllPages[i].name, ImageURL = AllPages[i].logo, IsVisible = true };
 					}
 					else
 					{
 						if (i % 2 == 0)
 						{
-							val = new GameSelections();
-							val.Item1 = new GameInfo { type = AllPages[i].type, name = AllPages[i].name, ImageURL = AllPages[i].logo, IsVisible = true };
+							pair = new GameSelections();
+							pair.Item1 = new GameInfo { type = AllPages[i].type, name = AllPages[i].name, ImageURL = AllPages[i].logo, IsVisible = true };
 						}
 						else if (i % 2 == 1)
 						{
-							val.Item2 = new GameInfo { type = AllPages[i].type, name = AllPages[i].name, ImageURL = AllPages[i].logo, IsVisible = true };
-							dic.Add(val);
+							pair.Item2 = new GameInfo { type = AllPages[i].type, name = AllPages[i].name, ImageURL = AllPages[i].logo, IsVisible = true };
+							pairs.Add(pair);
 						}
 					}
 				}
 
 				// With an odd count the last pair has only Item1 set and is added here, e.g. 5
-				// pages give 3 pairs; with no pages val stays null, so nothing is added.
+				// pages give 3 pairs; with no pages pair stays null, so nothing is added.
 				if (AllPages.Count % 2 != 0)
 				{
-					dic.Add(val);
+					pairs.Add(pair);
 				}
 
-				GamePairs = dic;
+				GamePairs = pairs;
 			}
 
 			public string ResultDate
@@ -341,7 +340,7 @@ namespace My4DApp.Views.Main
 					{
 						// Returns the first date key of the current type's cache; a missing type
 						// or empty cache falls through to an empty string.
-						var enumerator = latest_dictResults[this.ResultType.ToString()].Keys.GetEnumerator();
+						var enumerator = latest_dictResults[this.ResultType].Keys.GetEnumerator();
 						enumerator.MoveNext();
 						return enumerator.Current.ToString();
 					}
@@ -370,16 +369,15 @@ namespace My4DApp.Views.Main
 			{
 				try
 				{
-					var handler = new HttpClientHandler();
-					using HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(new HttpClientHandler());
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 					// Format has no placeholders, so the string.Empty argument leaves the URL
 					// unchanged.
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "all_pages", string.Empty));
+					Uri uri = new Uri(string.Format(Settings.Current.ServerURL + "all_pages", string.Empty));
 					try
 					{
-						var response = await client.GetAsync(databaseUri);
+						var response = await client.GetAsync(uri);
 						if (response.IsSuccessStatusCode)
 						{
 							string content = await response.Content.ReadAsStringAsync();
@@ -421,18 +419,17 @@ namespace My4DApp.Views.Main
 			{
 				try
 				{
-					var handler = new HttpClientHandler();
-					using HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(new HttpClientHandler());
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 
 
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "dates", string.Empty));
+					Uri uri = new Uri(string.Format(Settings.Current.ServerURL + "dates", string.Empty));
 
 
 					try
 					{
-						var response = await client.GetAsync(databaseUri);
+						var response = await client.GetAsync(uri);
 						if (response.IsSuccessStatusCode)
 						{
 							string content = await response.Content.ReadAsStringAsync();
@@ -484,18 +481,17 @@ namespace My4DApp.Views.Main
 				{
 					IsBusy = true;
 
-					var handler = new HttpClientHandler();
-					using HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(new HttpClientHandler());
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 
 
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "result?date=" + Date + " 00:00:00", string.Empty));
+					Uri uri = new Uri(string.Format(Settings.Current.ServerURL + "result?date=" + Date + " 00:00:00", string.Empty));
 
 					try
 					{
 
-						var response = await client.GetAsync(databaseUri);
+						var response = await client.GetAsync(uri);
 						if (response.IsSuccessStatusCode)
 						{
 							string content = await response.Content.ReadAsStringAsync();
@@ -591,22 +587,21 @@ namespace My4DApp.Views.Main
 				{
 					IsBusy = true;
 
-					var handler = new HttpClientHandler();
-					using HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(new HttpClientHandler());
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "pastresult?date=" + Date, string.Empty));
+					Uri uri = new Uri(string.Format(Settings.Current.ServerURL + "pastresult?date=" + Date, string.Empty));
 
 					try
 					{
-						var response = await client.GetAsync(databaseUri);
+						var response = await client.GetAsync(uri);
 						if (response.IsSuccessStatusCode)
 						{
 							string content = await response.Content.ReadAsStringAsync();
-							var resultOG = JsonConvert.DeserializeObject<ResultsResponse>(content);
+							var pastResults = JsonConvert.DeserializeObject<ResultsResponse>(content);
 
 							bool IsUpdated = false;
-							foreach (var item in resultOG.result)
+							foreach (var item in pastResults.result)
 							{
 								if (!latest_dictResults.ContainsKey(item.type))
 								{
@@ -706,17 +701,16 @@ namespace My4DApp.Views.Main
 				try
 				{
 					IsBusy = true;
-					var handler = new HttpClientHandler();
-					using HttpClient client = new HttpClient(handler);
+					using HttpClient client = new HttpClient(new HttpClientHandler());
 					client.MaxResponseContentBufferSize = 256000;
 					await Task.Delay(200);
 					// A fresh GUID per request makes every URL distinct, so no cached response is
 					// reused while a draw is live.
-					Uri databaseUri = new Uri(string.Format(Settings.Current.ServerURL + "result?date=" + Date + "&guid=" + Guid.NewGuid().ToString() + "", string.Empty));
+					Uri uri = new Uri(string.Format(Settings.Current.ServerURL + "result?date=" + Date + "&guid=" + Guid.NewGuid().ToString(), string.Empty));
 
 					try
 					{
-						var response = await client.GetAsync(databaseUri);
+						var response = await client.GetAsync(uri);
 						if (response.IsSuccessStatusCode)
 						{
 							string content = await response.Content.ReadAsStringAsync();
@@ -807,14 +801,14 @@ namespace My4DApp.Views.Main
 			{
 				// The ResID captured here is compared on each tick; if it has changed since
 				// scheduling, this chain stops without re-arming, so a newer chain can take over.
-				var strRES = Settings.Current.ResID;
+				var resID = Settings.Current.ResID;
 
 				// The callback always returns false, so each timer fires once; polling continues
 				// only because the callback re-arms itself while the app is in the foreground.
 				Device.StartTimer(TimeSpan.FromSeconds(TimeSpanSeconds), () =>
 				{
 					// A changed ResID ends this polling chain without reloading or rescheduling.
-					if (strRES != Settings.Current.ResID)
+					if (resID != Settings.Current.ResID)
 					{
 						return false;
 					}
@@ -889,11 +883,9 @@ namespace My4DApp.Views.Main
 						break;
 					case "OKDate":
 
-						DateTime dtTime = DateTime.Parse(SelectedDate);
 						// Built in the form the server returns, so 5 March 2024 gives
 						// "2024-03-05 00:00:00"; that string becomes the cache key.
-						string NewResultDate = dtTime.ToString("yyyy-MM-dd") + " 00:00:00";
-						this.ResultDate = NewResultDate;
+						this.ResultDate = DateTime.Parse(SelectedDate).ToString("yyyy-MM-dd") + " 00:00:00";
 						await ExecuteLoadPastResultAsync(this.ResultDate);
 
 						// The date picker is closed only after the past-result load finishes.
