@@ -75,14 +75,14 @@ namespace My4DApp.Views.ResultPanel
                 SetProperty(ref _thisResult, value);
                 // Each new result set is turned into one display record, so the panel reads a
                 // single object instead of walking the collection.
-                var d = CreateData(_thisResult);
+                var data = CreateData(_thisResult);
                 // An empty result set yields null, and the previous CurrentData stays on screen.
-                if (d != null)
+                if (data != null)
                 {
                     // Setting null first makes SetProperty see a change and raise a notification
                     // even when the new record compares equal to the old one.
                     CurrentData = null;
-                    CurrentData = d;
+                    CurrentData = data;
                 }
             }
         }
@@ -108,139 +108,139 @@ namespace My4DApp.Views.ResultPanel
             {
                 return null;
             }
-            var l = new ThisResultData();
-            l.Background = BackgroundColor;
-            l.Title = ResultTitle;
-            l.TitleColor = TitleColor;
+            var data = new ThisResultData();
+            data.Background = BackgroundColor;
+            data.Title = ResultTitle;
+            data.TitleColor = TitleColor;
             // Logo, draw number and type all come from the first row, so every row is expected to
             // belong to the same draw and type.
-            l.Logo = tResult[0].type + ".png";
+            data.Logo = tResult[0].type + ".png";
             // DateTime.Parse uses the current culture and throws on a date it cannot read, so
             // ResultDate must be set before ThisResult is assigned.
-            DateTime mResultDate = DateTime.Parse(ResultDate);
-            l.ResultDateRaw = ResultDate;
-            l.ResultDate = mResultDate.ToString("dd/MM/yyyy");
-            l.ResultDay = mResultDate.ToString("dddd");
-            l.ResultNo = tResult[0].run_no;
+            DateTime date = DateTime.Parse(ResultDate);
+            data.ResultDateRaw = ResultDate;
+            data.ResultDate = date.ToString("dd/MM/yyyy");
+            data.ResultDay = date.ToString("dddd");
+            data.ResultNo = tResult[0].run_no;
             // HH is the 24-hour clock, so 14:05 shows as 14:05.
-            l.LastUpdated = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
-            foreach (var m in tResult)
+            data.LastUpdated = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
+            foreach (var row in tResult)
             {
                 // The t, s and c prefixes map to first/second/third, the specials s1–s13 and the
                 // consolations c1–c10. Index n in the key fills field n+1.
-                if (m.value_type == m.type + "_t[0]")
+                if (row.value_type == row.type + "_t[0]")
                 {
-                    l.t1 = m.value;
+                    data.t1 = row.value;
                 }
-                if (m.value_type == m.type + "_t[1]")
+                if (row.value_type == row.type + "_t[1]")
                 {
-                    l.t2 = m.value;
+                    data.t2 = row.value;
                 }
-                if (m.value_type == m.type + "_t[2]")
+                if (row.value_type == row.type + "_t[2]")
                 {
-                    l.t3 = m.value;
+                    data.t3 = row.value;
                 }
-                if (m.value_type == m.type + "_s[0]")
+                if (row.value_type == row.type + "_s[0]")
                 {
-                    l.s1 = m.value;
+                    data.s1 = row.value;
                 }
-                if (m.value_type == m.type + "_s[1]")
+                if (row.value_type == row.type + "_s[1]")
                 {
-                    l.s2 = m.value;
+                    data.s2 = row.value;
                 }
-                if (m.value_type == m.type + "_s[2]")
+                if (row.value_type == row.type + "_s[2]")
                 {
-                    l.s3 = m.value;
+                    data.s3 = row.value;
                 }
-                if (m.value_type == m.type + "_s[3]")
+                if (row.value_type == row.type + "_s[3]")
                 {
-                    l.s4 = m.value;
+                    data.s4 = row.value;
                 }
-                if (m.value_type == m.type + "_s[4]")
+                if (row.value_type == row.type + "_s[4]")
                 {
-                    l.s5 = m.value;
+                    data.s5 = row.value;
                 }
-                if (m.value_type == m.type + "_s[5]")
+                if (row.value_type == row.type + "_s[5]")
                 {
-                    l.s6 = m.value;
+                    data.s6 = row.value;
                 }
-                if (m.value_type == m.type + "_s[6]")
+                if (row.value_type == row.type + "_s[6]")
                 {
-                    l.s7 = m.value;
+                    data.s7 = row.value;
                 }
-                if (m.value_type == m.type + "_s[7]")
+                if (row.value_type == row.type + "_s[7]")
                 {
-                    l.s8 = m.value;
+                    data.s8 = row.value;
                 }
-                if (m.value_type == m.type + "_s[8]")
+                if (row.value_type == row.type + "_s[8]")
                 {
-                    l.s9 = m.value;
+                    data.s9 = row.value;
                 }
-                if (m.value_type == m.type + "_s[9]")
+                if (row.value_type == row.type + "_s[9]")
                 {
-                    l.s10 = m.value;
+                    data.s10 = row.value;
                 }
-                if (m.value_type == m.type + "_s[10]")
+                if (row.value_type == row.type + "_s[10]")
                 {
-                    l.s11 = m.value;
+                    data.s11 = row.value;
                 }
-                if (m.value_type == m.type + "_s[11]")
+                if (row.value_type == row.type + "_s[11]")
                 {
-                    l.s12 = m.value;
+                    data.s12 = row.value;
                 }
-                if (m.value_type == m.type + "_s[12]")
+                if (row.value_type == row.type + "_s[12]")
                 {
-                    l.s13 = m.value;
+                    data.s13 = row.value;
                 }
-                if (m.value_type == m.type + "_c[0]")
+                if (row.value_type == row.type + "_c[0]")
                 {
-                    l.c1 = m.value;
+                    data.c1 = row.value;
                 }
-                if (m.value_type == m.type + "_c[1]")
+                if (row.value_type == row.type + "_c[1]")
                 {
-                    l.c2 = m.value;
+                    data.c2 = row.value;
                 }
-                if (m.value_type == m.type + "_c[2]")
+                if (row.value_type == row.type + "_c[2]")
                 {
-                    l.c3 = m.value;
+                    data.c3 = row.value;
                 }
-                if (m.value_type == m.type + "_c[3]")
+                if (row.value_type == row.type + "_c[3]")
                 {
-                    l.c4 = m.value;
+                    data.c4 = row.value;
                 }
-                if (m.value_type == m.type + "_c[4]")
+                if (row.value_type == row.type + "_c[4]")
                 {
-                    l.c5 = m.value;
+                    data.c5 = row.value;
                 }
-                if (m.value_type == m.type + "_c[5]")
+                if (row.value_type == row.type + "_c[5]")
                 {
-                    l.c6 = m.value;
+                    data.c6 = row.value;
                 }
-                if (m.value_type == m.type + "_c[6]")
+                if (row.value_type == row.type + "_c[6]")
                 {
-                    l.c7 = m.value;
+                    data.c7 = row.value;
                 }
-                if (m.value_type == m.type + "_c[7]")
+                if (row.value_type == row.type + "_c[7]")
                 {
-                    l.c8 = m.value;
+                    data.c8 = row.value;
                 }
-                if (m.value_type == m.type + "_c[8]")
+                if (row.value_type == row.type + "_c[8]")
                 {
-                    l.c9 = m.value;
+                    data.c9 = row.value;
                 }
-                if (m.value_type == m.type + "_c[9]")
+                if (row.value_type == row.type + "_c[9]")
                 {
-                    l.c10 = m.value;
+                    data.c10 = row.value;
                 }
             }
-            return l;
+            return data;
         }
 
         public string ResultType { get; set; }
 
         #region Commands
 
-        private System.Windows.Input.ICommand cmdItemTap;
+        private ICommand cmdItemTap;
         public ICommand CommandItemTap
         {
             get
@@ -294,8 +294,7 @@ namespace My4DApp.Views.ResultPanel
                                         // date "Next" does nothing.
                                         DateTime dTemp = DateTime.Parse(strAllDate[i - 1]);
 
-                                        strTempDate = dTemp.ToString("yyyy-MM-dd") + " 00:00:00";
-                                        ResultDate = strTempDate;
+                                        ResultDate = dTemp.ToString("yyyy-MM-dd") + " 00:00:00";
                                         MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString()  });
                                         return true;
                                     }
@@ -334,8 +333,7 @@ namespace My4DApp.Views.ResultPanel
                                         // oldest date "Previous" does nothing.
                                         DateTime dTemp = DateTime.Parse(strAllDate[i + 1]);
 
-                                        strTempDate = dTemp.ToString("yyyy-MM-dd") + " 00:00:00";
-                                        ResultDate = strTempDate;
+                                        ResultDate = dTemp.ToString("yyyy-MM-dd") + " 00:00:00";
                                         MessagingService.Current.SendMessage<RefreshInfo>("UpdateResult", new RefreshInfo { date = ResultDate, Type = ResultType.ToString() });
                                         return true;
                                     }
@@ -353,14 +351,14 @@ namespace My4DApp.Views.ResultPanel
                         break;
                     case "Date":
                         {
-                            List<string> strTemp = new List<string>();
+                            List<string> labels = new List<string>();
                             int intCount = 0;
                             foreach (var results in AllDates)
                             {
                                 if (results.type.ToUpper() == ResultType.ToString())
                                 {
                                     DateTime aDate = DateTime.Parse(results.date);
-                                    strTemp.Add(aDate.ToString("dddd, dd MMMM yyyy"));
+                                    labels.Add(aDate.ToString("dddd, dd MMMM yyyy"));
                                     intCount++;
                                 }
                                 // The check runs after the add, so at most eleven dates are
@@ -370,20 +368,20 @@ namespace My4DApp.Views.ResultPanel
                                     break;
                                 }
                             }
-                            string[] ArrayTemp = new string[strTemp.Count];
-                            int iCount = 0;
-                            foreach (var tempDt in strTemp)
+                            string[] items = new string[labels.Count];
+                            int index = 0;
+                            foreach (var label in labels)
                             {
                                 // Copies the labels into an array, which is the form the choice
                                 // message takes for Items.
-                                ArrayTemp[iCount] = tempDt.ToString();
-                                iCount++;
+                                items[index] = label;
+                                index++;
                             }
 
                             MessagingService.Current.SendMessage<MessagingServiceChoice>("Choice", new MessagingServiceChoice()
                             {
                                 Title = "Dates",
-                                Items = ArrayTemp,
+                                Items = items,
                                 OnCompleted = (resultState) =>
                                 {
                                     // A null or empty choice means the picker was dismissed, so
