@@ -54,20 +54,20 @@ namespace My4DApp.Views.Main
         /// </summary>
         private void RefreshTab(int Start)
         {
-            int intCount1 = 0;
-            int intCount2 = lstAllPages.Count - Start;
+            int headIndex = 0;
+            int tailIndex = lstAllPages.Count - Start;
 
             Children.Clear();
 
             for (int i = 0; i < Start; i++)
             {
-                Children.Add(lstAllPages[intCount2]);
-                intCount2++;
+                Children.Add(lstAllPages[tailIndex]);
+                tailIndex++;
             }
             for (int i = Start; i < lstAllPages.Count; i++)
             {
-                Children.Add(lstAllPages[intCount1]);
-                intCount1++;
+                Children.Add(lstAllPages[headIndex]);
+                headIndex++;
 
             }
 

@@ -11,7 +11,7 @@ public partial class StardardResultPanel : ContentPage
 {
     Main.MainViewModel vm;
     string resultType;
-    ResultViewModel vm2;
+    ResultViewModel resultVm;
     /// <summary>
     /// An empty LogoURL uses a bundled image named from Title with a "2" suffix.
     /// </summary>
@@ -37,8 +37,8 @@ public partial class StardardResultPanel : ContentPage
         else
             CurrentDate = DateTime.Parse(vm.ResultDateLatest);
 
-        this.BindingContext = vm2 = new ResultViewModel(this.Navigation,vm.ResultDateLatest, BackgroundColor,ResultTitle,TitleColor);
-        vm2.ResultType = resultType;
+        this.BindingContext = resultVm = new ResultViewModel(this.Navigation,vm.ResultDateLatest, BackgroundColor,ResultTitle,TitleColor);
+        resultVm.ResultType = resultType;
         vm.ResultDate = vm.ResultDateLatest;
 
         Main.ThisResultData thisResultData = new();
@@ -48,17 +48,17 @@ public partial class StardardResultPanel : ContentPage
         thisResultData.Logo = Title + ".png";
         thisResultData.ResultDay = CurrentDate.ToString("dddd");
         thisResultData.ResultDate = CurrentDate.ToString("dd-MM-yyyy");
-        vm2.CurrentData = thisResultData;
-        vm2.AllDates = vm.AllDates;
+        resultVm.CurrentData = thisResultData;
+        resultVm.AllDates = vm.AllDates;
 
         // Drop any handler a previous page for this result type registered under the same message
         // key, so one refresh does not run several callbacks against stale pages.
         MessagingService.Current.Unsubscribe<RefreshInfo>($"RefreshResult_{mresultType}");
 
-        FormsToolkit.MessagingService.Current.Subscribe<RefreshInfo>($"RefreshResult_{mresultType}", (s, refreshinfo) =>
+        MessagingService.Current.Subscribe<RefreshInfo>($"RefreshResult_{mresultType}", (s, refreshinfo) =>
         {
             //check if got the result
-            vm2.IsBusy = false;
+            resultVm.IsBusy = false;
             if (vm.latest_dictResults!=null && vm.latest_dictResults.Count > 0)
             {
                 foreach (string key in vm.latest_dictResults.Keys)
@@ -70,14 +70,14 @@ public partial class StardardResultPanel : ContentPage
                         // unique.
                         if (key == refreshinfo.Type || refreshinfo.Type == "all")
                         {
-                            foreach (string key2 in vm.latest_dictResults[key].Keys)
+                            foreach (string date in vm.latest_dictResults[key].Keys)
                             {
                                 // The date key must match the refresh date string exactly, e.g.
                                 // "2024-01-05 00:00:00" as built in OnDateSelected; no match
                                 // leaves ThisResult unchanged.
-                                if (key2 == refreshinfo.date)
+                                if (date == refreshinfo.date)
                                 {
-                                    vm2.ThisResult = vm.latest_dictResults[key][key2];
+                                    resultVm.ThisResult = vm.latest_dictResults[key][date];
                                 }
                             }
 
@@ -99,14 +99,14 @@ public partial class StardardResultPanel : ContentPage
                     {                        
                         // With no date chosen yet, the first entry in enumeration order is shown,
                         // which assumes the dictionary keeps the latest result first.
-                        vm2.ThisResult = vm.latest_dictResults[key].ElementAt(0).Value;
+                        resultVm.ThisResult = vm.latest_dictResults[key].ElementAt(0).Value;
                     }
 
                     break;
                 }
             }
         }
-        vm2.PropertyChanged += Vm2_PropertyChanged;
+        resultVm.PropertyChanged += ResultVm_PropertyChanged;
         
     }
 
@@ -119,7 +119,7 @@ public partial class StardardResultPanel : ContentPage
         base.OnDisappearing();
     }
 
-    private void Vm2_PropertyChanged(object sender, PropertyChangedEventArgs e)
+    private void ResultVm_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
     }
 
@@ -128,8 +128,8 @@ public partial class StardardResultPanel : ContentPage
     {
         
         // The time suffix makes the date match the keys of latest_dictResults.
-        vm2.ResultDate = args.NewDate.ToString("yyyy-MM-dd") + " 00:00:00";
+        resultVm.ResultDate = args.NewDate.ToString("yyyy-MM-dd") + " 00:00:00";
         // The owner fetches the result and answers on RefreshResult_{type}, which clears IsBusy.
-        FormsToolkit.MessagingService.Current.SendMessage("UpdateResult", new RefreshInfo() { date = vm2.ResultDate, Type = vm2.ResultType.ToString() });
+        MessagingService.Current.SendMessage("UpdateResult", new RefreshInfo() { date = resultVm.ResultDate, Type = resultVm.ResultType.ToString() });
     }
 }
