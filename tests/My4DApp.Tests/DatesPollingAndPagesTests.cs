@@ -13,7 +13,7 @@ using static My4DApp.Tests.AppRun;
 
 namespace My4DApp.Tests
 {
-    public class JobsTests
+    public class DatesPollingAndPagesTests
     {
         [Fact]
         public async Task TheDateListOffersElevenDatesAndNextAndPreviousStepThroughThem()
